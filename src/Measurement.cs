@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+
+namespace Raldatia {
+	public class Measurement : INotifyPropertyChanged {
+		public float targetPressure;
+		public List<float> pressurePoints;
+
+        public int Number { get; set; }
+
+		public float BestPressure { get; set; }
+		public DateTime TimeStamp { get; set; }
+        public bool IsCounted { get; set; }
+		static int measurementNumber = 0;
+
+		bool isEnabled = true;
+		public bool IsEnabled {
+			get {
+				return isEnabled;
+			}
+			set {
+				this.isEnabled = value;
+				if (PropertyChanged != null) {
+					PropertyChanged(this, new PropertyChangedEventArgs("IsEnabled"));
+				}
+			}
+		}
+
+		public string NumberTani { get; set; }
+
+		public event PropertyChangedEventHandler PropertyChanged;
+
+		public static Measurement AddMeasurement() {
+			// Numbering is shared by every list and counts up from 1 until ResetNumber is called.
+			return new Measurement(++measurementNumber);
+		}
+
+		public static void ResetNumber() {
+			measurementNumber = 0;
+		}
+
+        public Measurement(int number)
+        {
+            Number = number;
+            //calculate the tani with the number
+            int q = number % 10;
+            string tani = "th";
+            if (q==1)
+            {
+                tani = "st";
+            }
+            else if (q==2)
+            {
+                tani = "nd";
+            }
+            else if (q==3)
+            {
+                tani = "rd";
+            }
+            // Eleven to nineteen always take "th" whatever their last digit, so 12 gives "12th",
+            // not "12nd".
+            if (number>10 && number<20)
+            {
+                tani = "th";
+            }
+            NumberTani = tani;
+
+            pressurePoints = new List<float>();
+        }
+	}
+}
