@@ -18,7 +18,7 @@ namespace Raldatia
 	/// SelectedGrid or List first, because DoPreview and Save both read the document that call left
 	/// behind.
 	/// </summary>
-	class Printer
+	public class Printer
 	{
 		string name;
 		FlowDocument doc;
@@ -139,7 +139,7 @@ namespace Raldatia
 
 				var tr5 = new TableRow();
 				trg.Rows.Add(tr5);
-				tc3 = new TableCell(new Paragraph(new Run("Maximum tongue pressur")));
+				tc3 = new TableCell(new Paragraph(new Run("Maximum tongue pressure")));
 				tc3.FontSize = 12;
 				tc3.TextAlignment = TextAlignment.Center;
 				tc3.Padding = new Thickness(0, 10, 0, 0);
