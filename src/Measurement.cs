@@ -58,9 +58,9 @@ namespace Raldatia {
             {
                 tani = "rd";
             }
-            // Eleven to nineteen always take "th" whatever their last digit, so 12 gives "12th",
-            // not "12nd".
-            if (number>10 && number<20)
+            // Numbers ending in eleven to nineteen always take "th" whatever their last digit, so
+            // 12 and 112 give "12th" and "112th", not "12nd" and "112nd".
+            if (number%100>10 && number%100<20)
             {
                 tani = "th";
             }

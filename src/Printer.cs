@@ -619,9 +619,9 @@ namespace Raldatia
 				using (XpsDocument xpsDoc = new XpsDocument(tempFilenameAndPath, FileAccess.Read))
 				{
 					FixedDocumentSequence docSeq = xpsDoc.GetFixedDocumentSequence();
-					// The name goes inside a single-quoted XAML attribute, so apostrophes are
-					// escaped to keep the markup valid.
-					StringReader stringReader = new StringReader(_previewWindowXaml.Replace("@@TITLE", pdfTitle.Replace("'", "&apos;")));
+					// The name goes inside a single-quoted XAML attribute, so apostrophes, ampersands
+					// and angle brackets are escaped to keep the markup valid.
+					StringReader stringReader = new StringReader(_previewWindowXaml.Replace("@@TITLE", System.Security.SecurityElement.Escape(pdfTitle)));
 					using (XmlTextReader xmlReader = new XmlTextReader(stringReader))
 					{
 						Window w = XamlReader.Load(xmlReader) as Window;

@@ -33,6 +33,7 @@ namespace Raldatia.Tests {
 		[InlineData(13, "th")]
 		[InlineData(21, "st")]
 		[InlineData(22, "nd")]
+		[InlineData(112, "th")]
 		public void NumberTaniFollowsTheLastDigitButElevenToNineteenTakeTh(int number, string tani) {
 			Assert.Equal(tani, new Measurement(number).NumberTani);
 		}
