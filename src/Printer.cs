@@ -598,9 +598,6 @@ namespace Raldatia
 		/// </summary>
 		public void DoPreview()
 		{
-			FlowDocument fc = doc;
-			string pdfTitle = name;
-
 			// GetRandomFileName gives only a file name, so the temporary file goes in the current
 			// working directory.
 			string tempFilenameAndPath = Path.GetRandomFileName();
@@ -612,7 +609,7 @@ namespace Raldatia
 					var docPolicy = new System.Windows.Xps.Serialization.XpsPackagingPolicy(xpsDoc);
 					System.Windows.Xps.Serialization.XpsSerializationManager rsm = new System.Windows.Xps.Serialization.XpsSerializationManager(docPolicy, false);
 
-					DocumentPaginator paginator = ((IDocumentPaginatorSource)fc).DocumentPaginator;
+					DocumentPaginator paginator = ((IDocumentPaginatorSource)doc).DocumentPaginator;
 					rsm.SaveAsXaml(paginator);
 				}
 
@@ -621,7 +618,7 @@ namespace Raldatia
 					FixedDocumentSequence docSeq = xpsDoc.GetFixedDocumentSequence();
 					// The name goes inside a single-quoted XAML attribute, so apostrophes, ampersands
 					// and angle brackets are escaped to keep the markup valid.
-					StringReader stringReader = new StringReader(_previewWindowXaml.Replace("@@TITLE", System.Security.SecurityElement.Escape(pdfTitle)));
+					StringReader stringReader = new StringReader(_previewWindowXaml.Replace("@@TITLE", System.Security.SecurityElement.Escape(name)));
 					using (XmlTextReader xmlReader = new XmlTextReader(stringReader))
 					{
 						Window w = XamlReader.Load(xmlReader) as Window;
@@ -658,8 +655,6 @@ namespace Raldatia
 		/// </summary>
 		public void Save(string pdfFileName, string title)
 		{
-			FlowDocument fc = doc;
-
 			string tempFilenameAndPath = Path.GetRandomFileName();
 			try
 			{
@@ -668,7 +663,7 @@ namespace Raldatia
 					var docPolicy = new System.Windows.Xps.Serialization.XpsPackagingPolicy(xpsDoc);
 					System.Windows.Xps.Serialization.XpsSerializationManager rsm = new System.Windows.Xps.Serialization.XpsSerializationManager(docPolicy, false);
 
-					DocumentPaginator paginator = ((IDocumentPaginatorSource)fc).DocumentPaginator;
+					DocumentPaginator paginator = ((IDocumentPaginatorSource)doc).DocumentPaginator;
 					rsm.SaveAsXaml(paginator);
 				}
 

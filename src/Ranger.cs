@@ -117,7 +117,7 @@ namespace Raldatia
 			// A step of zero or less never ends the loop; end is included only when it lands
 			// exactly on a step.
 			for (int x = start; x <= end; x += step)
-				points.Add((int)x);
+				points.Add(x);
 			return points;
 		}
 	}
