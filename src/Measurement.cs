@@ -44,17 +44,17 @@ namespace Raldatia {
         {
             Number = number;
             //calculate the tani with the number
-            int q = number % 10;
+            int lastDigit = number % 10;
             string tani = "th";
-            if (q==1)
+            if (lastDigit==1)
             {
                 tani = "st";
             }
-            else if (q==2)
+            else if (lastDigit==2)
             {
                 tani = "nd";
             }
-            else if (q==3)
+            else if (lastDigit==3)
             {
                 tani = "rd";
             }

@@ -110,28 +110,28 @@ namespace Raldatia
 
 				// The suffix comes from the last digit, except that 11–19 always take "th"; for
 				// example 1 gives "st", 12 gives "th" and 22 gives "nd".
-				int num = ms.Number % 10;
-				string last = "th";
-				if (num == 1)
+				int lastDigit = ms.Number % 10;
+				string suffix = "th";
+				if (lastDigit == 1)
 				{
-					last = "st";
+					suffix = "st";
 				}
-				else if (num == 2)
+				else if (lastDigit == 2)
 				{
-					last = "nd";
+					suffix = "nd";
 				}
-				else if (num == 3)
+				else if (lastDigit == 3)
 				{
-					last = "rd";
+					suffix = "rd";
 				}
 				if (ms.Number > 10 && ms.Number < 20)
 				{
-					last = "th";
+					suffix = "th";
 				}
 
 				// {0,2} pads the number to two characters, so single digits line up with two-digit
 				// ones in the fixed-width font.
-				tc3 = new TableCell(new Paragraph(new Run(string.Format("Number of measurement：{0,2}" + last, ms.Number))));
+				tc3 = new TableCell(new Paragraph(new Run(string.Format("Number of measurement：{0,2}" + suffix, ms.Number))));
 				tc3.FontSize = 12;
 				tc3.TextAlignment = TextAlignment.Center;
 				tc3.Padding = new Thickness(0, 10, 0, 10);
@@ -284,13 +284,13 @@ namespace Raldatia
 			grid.RowGroups.Add(trg2);
 
 			int ixn = 0;
-			string[] bulitin = { "①", "②", "③" };
+			string[] markers = { "①", "②", "③" };
 			foreach (Measurement ms in measurements)
 			{
 				var tr = new TableRow();
 				trg2.Rows.Add(tr);
 				tr.Cells.Add(Cell());
-				tr.Cells.Add(Cell(string.Format("{0}", bulitin[ixn++])));
+				tr.Cells.Add(Cell(string.Format("{0}", markers[ixn++])));
 				tr.Cells.Add(Cell(string.Format("{0:0.0} kPa", ms.BestPressure)));
 				tr.Cells.Add(Cell());
 			}
@@ -440,25 +440,25 @@ namespace Raldatia
 				tr.Cells.Add(new TableCell(new Paragraph(new Run(name))));
 				tr.Cells.Add(new TableCell(new Paragraph(new Run(ms.TimeStamp.ToString("dd/M/yyyy HH:mm:ss")))));
 
-				int num2 = ms.Number % 10;
-				string last = "th";
-				if (num2 == 1)
+				int lastDigit = ms.Number % 10;
+				string suffix = "th";
+				if (lastDigit == 1)
 				{
-					last = "st";
+					suffix = "st";
 				}
-				else if (num2 == 2)
+				else if (lastDigit == 2)
 				{
-					last = "nd";
+					suffix = "nd";
 				}
-				else if (num2 == 3)
+				else if (lastDigit == 3)
 				{
-					last = "rd";
+					suffix = "rd";
 				}
 				if (ms.Number > 10 && ms.Number < 20)
 				{
-					last = "th";
+					suffix = "th";
 				}
-				var num1 = new TableCell(new Paragraph(new Run(string.Format("{0,2} " + last, ms.Number))));
+				var num1 = new TableCell(new Paragraph(new Run(string.Format("{0,2} " + suffix, ms.Number))));
 				num1.TextAlignment = TextAlignment.Right;
 				tr.Cells.Add(num1);
 
